@@ -6,10 +6,7 @@ using System.Windows.Forms;
 
 public class DBManager
 {
-    /// <summary>
-    /// The connection is static, so a new DBManager replaces it for every instance.
-    /// </summary>
-    private static OleDbConnection conn;
+    private OleDbConnection conn;
     private String filepath;
     private int tablenum = 0;
     private int fieldnum = 0;
