@@ -23,6 +23,7 @@ public class DBManager
         {
             Console.WriteLine("Error connecting to database.");
             Console.WriteLine(ex.ToString());
+            throw;
         }
     }
 

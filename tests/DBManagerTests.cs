@@ -81,8 +81,11 @@ public class DBManagerTests
     }
 
     [Fact]
-    public void RejectedSqlThrows()
+    public void RejectedFileOrSqlThrows()
     {
+        string text = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mdb");
+        File.WriteAllText(text, "not a database");
+        Assert.ThrowsAny<Exception>(() => new DBManager(text));
         DBManager db = new DBManager(NewDatabase(People));
         Assert.ThrowsAny<Exception>(() => db.GetData("SELECT * FROM nowhere"));
         Assert.ThrowsAny<Exception>(() => db.ExecuteNonQuery("UPDATE nowhere SET a = 1"));

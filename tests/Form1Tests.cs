@@ -130,6 +130,12 @@ public class Form1Tests : IDisposable
         Assert.Equal("2", Get<Label>("lblTableNum").Text);
         Assert.True(Get<GroupBox>("tablePanel").Enabled);
         Assert.True(Get<GroupBox>("QueryPanel").Enabled);
+
+        string text = path + ".txt.mdb";
+        System.IO.File.WriteAllText(text, "not a database");
+        Click("btnBrowse_Click", Choose(text), Press("OK"));
+        Assert.Equal("Opening Failed", seen.Last());
+        Assert.Equal(new object[] { "people", "pets" }, Get<ComboBox>("cbTables").Items.Cast<object>());
     }
 
     [Fact]

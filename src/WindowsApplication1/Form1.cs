@@ -42,7 +42,20 @@ namespace WindowsApplication1
                 {
                     // Each browse creates a new DBManager, and the combo box is cleared so tables
                     // from an earlier file do not remain.
-                    db = new DBManager(this.filepath);
+                    DBManager earlier = db;
+                    try
+                    {
+                        db = new DBManager(this.filepath);
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Could not open the database.", "Opening Failed");
+                        return;
+                    }
+                    if (earlier != null)
+                    {
+                        earlier.CloseConn();
+                    }
                     tablePanel.Enabled = true;
                     QueryPanel.Enabled = true;
                     cbTables.Items.Clear();
@@ -112,6 +125,7 @@ namespace WindowsApplication1
                     DataSet ds = db.GetData(query);
                     f2 = new Form2(ds);
                     f2.ShowDialog();
+                    f2.Dispose();
                     txtQuery.Clear();
                 }
                 else
@@ -158,6 +172,7 @@ namespace WindowsApplication1
                 DataSet ds = db.GetData(query);
                 f2 = new Form2(ds);
                 f2.ShowDialog();
+                f2.Dispose();
             }
             catch
             {
@@ -177,6 +192,7 @@ namespace WindowsApplication1
                 DataSet ds = db.GetData(query);
                 f2 = new Form2(ds);
                 f2.ShowDialog();
+                f2.Dispose();
             }
             catch
             {
