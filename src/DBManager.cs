@@ -89,18 +89,18 @@ public class DBManager
         fieldnum = 0;
         String query = "SELECT * FROM [" + tablename.Replace("]", "]]") + "]";
         DataSet ds = new DataSet();
-        OleDbCommand oleDB = new OleDbCommand();
-        oleDB.Connection = conn;
-        oleDB.CommandText = query;
-        OleDbDataAdapter dataAdapter = new OleDbDataAdapter(oleDB);
+        OleDbCommand cmd = new OleDbCommand();
+        cmd.Connection = conn;
+        cmd.CommandText = query;
+        OleDbDataAdapter dataAdapter = new OleDbDataAdapter(cmd);
         dataAdapter.Fill(ds);
 
         String[] fields = new String[10000];
         int counter = 0;
-        foreach (DataColumn row in ds.Tables[0].Columns)
+        foreach (DataColumn column in ds.Tables[0].Columns)
         {
             // DataColumn.ToString returns the column name when no expression is set.
-            fields[counter++] = row.ToString();
+            fields[counter++] = column.ToString();
             fieldnum++;
             
         }
@@ -110,10 +110,10 @@ public class DBManager
     public DataSet GetData(String query)
     {
         DataSet ds = new DataSet();
-        OleDbCommand oleDB = new OleDbCommand();
-        oleDB.Connection = conn;
-        oleDB.CommandText = query;
-        OleDbDataAdapter dataAdapter = new OleDbDataAdapter(oleDB);
+        OleDbCommand cmd = new OleDbCommand();
+        cmd.Connection = conn;
+        cmd.CommandText = query;
+        OleDbDataAdapter dataAdapter = new OleDbDataAdapter(cmd);
         // The result table is named "results" in the returned DataSet.
         dataAdapter.Fill(ds, "results");
         return ds;
