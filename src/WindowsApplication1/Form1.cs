@@ -116,8 +116,7 @@ namespace WindowsApplication1
                 // no space gives -1 here, so Substring throws and the catch below shows "Invalid
                 // Query".
                 int space = query.Trim().IndexOf(" ");
-                String str = query.Trim().Substring(0, space);
-                String sel = str.ToUpper();
+                String sel = query.Trim().Substring(0, space).ToUpper();
                 // The comparison ignores case, so "select" and "Select" also open the grid. Every
                 // other statement goes through confirmation and runs as a non-query.
                 if (sel == "SELECT")
